@@ -316,7 +316,7 @@ public class MultiGameManager : MonoBehaviour
 		}
 	}
 
-	bool IsHigherRank (RCC_CarControllerV3 obj1, RCC_CarControllerV3 obj2)
+	public static bool IsHigherRank (RCC_CarControllerV3 obj1, RCC_CarControllerV3 obj2)
 	{
 		// 한 바퀴 수 
 		int nLap1 = 0;
