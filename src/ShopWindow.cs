@@ -74,6 +74,8 @@ public class ShopWindow : MonoBehaviour
 		GameObject goldPriceIcon = priceUI.transform.GetChild(1).gameObject;
 		GameObject diaPriceIon = priceUI.transform.GetChild(2).gameObject;
 
+        buyButton.SetActive (true);
+
         // An empty gold price is treated as "-1", meaning the car is sold for diamonds instead.
         string price = AutoXmlParser.Instance.getXmlAttributeIndexItem("shop", vehicleNumber, "purchasepricegold");
         if (price.Length <= 0)

@@ -66,9 +66,9 @@ public class SingleRacesWindow : MonoBehaviour
 
 		int anumStages = nStageCount;
 
-		// nPage holds the first race index of the page, not a page number. With 20 races, page 0
-		// gives 0 >= 1 as false, so Next is shown; page 16 gives 1 >= 1, so Next is hidden.
-		if (nPage/16 >= nStageCount/16)
+		// nPage holds the first race index of the page, not a page number. Next is hidden on the
+		// page that holds the last race: with 16 races on page 0, with 20 races on page 16.
+		if (nPage+16 >= nStageCount)
 			nextButton.SetActive (false);
 		else 
 			nextButton.SetActive (true);
@@ -157,8 +157,7 @@ public class SingleRacesWindow : MonoBehaviour
 
 	public void Button_Next()
 	{
-		// With exactly 16 races this still advances, to an empty page.
-		if (nPage+16 <= nStageCount)
+		if (nPage+16 < nStageCount)
 		{
 			nPage += 16;
 			UpdateUI ();
