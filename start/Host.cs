@@ -27,7 +27,7 @@ public static class Host
 		try {
 			switch (words [0]) {
 			case "scene": SceneManager.LoadScene (words [1]); break;
-			case "pref": PlayerPrefs.SetInt (words [1], int.Parse (words [2])); break;
+			case "pref": PlayerPrefs.SetInt (string.Join (' ', words [1..^1]), int.Parse (words [^1])); break;
 			case "open": Find (words [1]).SetActive (true); break;
 			case "close": Find (words [1]).SetActive (false); break;
 			case "click": Click (Find (words [1]), words [2], words.Skip (3).ToArray ()); break;

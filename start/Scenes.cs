@@ -151,10 +151,11 @@ public static class Scenes
 		result.textReward = Label ("ResultReward", result);
 		result.RankTabs = RankTabs (result);
 
-		// Each car waits in the pit until its client puts it on the grid.
+		// Each car waits in the pit, out of control, until its client puts it on the grid and starts it.
 		foreach (PhotonPlayer player in PhotonNetwork.playerList) {
 			RCC_PlayerCarController car = Car<RCC_PlayerCarController> ("Car" + player.ID, new Vector3 (10 * player.ID, 0, -60));
 			car.strCarName = player.ID == 1 ? "Hatchback" : "Coupe";
+			car.GetComponent<RCC_CarControllerV3> ().canControl = false;
 			car.user_id_pos = Obj ("UserIdPos", car).transform;
 			PhotonView view = car.gameObject.AddComponent<PhotonView> ();
 			view.ownerId = player.ID;
