@@ -13,6 +13,7 @@ namespace SA.Common.Pattern
 	}
 }
 
+// The scripts import this namespace but call nothing in it.
 namespace SA.Common.Models
 {
 	class Result { }

@@ -92,6 +92,7 @@ namespace UnityEngine
 		{
 			string strName = strPendingScene;
 			strPendingScene = null;
+			Action build = scenes [strName];
 			foreach (GameObject obj in objects.ToArray ())
 				DestroyNow (obj);
 			invokes.Clear ();
@@ -99,7 +100,7 @@ namespace UnityEngine
 			Debug.Log ("Scene loaded: " + strName);
 			bLoading = true;
 			try {
-				scenes [strName] ();
+				build ();
 			} finally {
 				bLoading = false;
 			}
