@@ -25,7 +25,10 @@ public class RCC_RaceProgress : MonoBehaviour
 	}
 
 	public string strLapTime {
-		get { return (nLapTime / 100000).ToString ("00") + ":" + (nLapTime % 100000 / 1000).ToString ("00") + "." + (nLapTime % 1000 / 10).ToString ("00"); }
+		get {
+			int nTime = nLapTime;
+			return (nTime / 100000).ToString ("00") + ":" + (nTime % 100000 / 1000).ToString ("00") + "." + (nTime % 1000 / 10).ToString ("00");
+		}
 	}
 
 	public Vector3 getCurrentWaypointpos ()

@@ -58,8 +58,9 @@ public static class Host
 	// A button: the public method of that name and argument count on one of the object's scripts.
 	static void Click (GameObject obj, string strMethod, string[] args)
 	{
-		MonoBehaviour target = obj.GetComponents<MonoBehaviour> ().First (b => b.GetType ().GetMethods ().Any (m => m.Name == strMethod && m.GetParameters ().Length == args.Length));
-		MethodInfo method = target.GetType ().GetMethods ().First (m => m.Name == strMethod && m.GetParameters ().Length == args.Length);
+		(MonoBehaviour target, MethodInfo method) = obj.GetComponents<MonoBehaviour> ()
+			.SelectMany (b => b.GetType ().GetMethods ().Select (m => (b, m)))
+			.First (found => found.m.Name == strMethod && found.m.GetParameters ().Length == args.Length);
 		object[] values = method.GetParameters ().Select ((p, i) => Convert.ChangeType (args [i], p.ParameterType)).ToArray ();
 		Engine.Run (() => method.Invoke (target, values));
 	}

@@ -93,7 +93,7 @@ namespace UnityEngine
 			string strName = strPendingScene;
 			strPendingScene = null;
 			Action build = scenes [strName];
-			foreach (GameObject obj in objects.ToArray ())
+			foreach (GameObject obj in objects.Where (o => o.transform.parent == null).ToArray ())
 				DestroyNow (obj);
 			invokes.Clear ();
 			coroutines.Clear ();
