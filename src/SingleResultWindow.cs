@@ -215,13 +215,6 @@ public class SingleResultWindow : MonoBehaviour
 				RankTabs[i].GetChild(2).GetComponent<Text>().text = playerControl.name;
 				RankTabs[i].GetChild(2).GetComponent<Text>().color = Color.red;
 				RankTabs[i].GetChild(3).GetComponent<Text>().text = playerControl.strLapTime;
-
-				// Saves the lap only when no best exists (0) or the new time is lower; the
-				// encoding is the same as in the race menu.
-				int nBestLap = PlayerPrefs.GetInt ("Single Best Lap " + nRaceNumber , 0);
-				if(nBestLap == 0 || playerControl.nLapTime < nBestLap)
-					PlayerPrefs.SetInt ("Single Best Lap " + nRaceNumber, playerControl.nLapTime);
-
 				RankTabs[i].GetChild(3).GetComponent<Text>().color = Color.red;
 			}
 			else
@@ -237,6 +230,13 @@ public class SingleResultWindow : MonoBehaviour
 				RankTabs[i].GetChild(3).GetComponent<Text>().color = Color.black;
 			}
 		}
+
+		// Saves the lap at any rank, only when no best exists (0) or the new time is lower; the
+		// encoding is the same as in the race menu.
+		int nPlayerLapTime = RCC_SingleGameManager.Instance.carCamera.playerCar.GetComponent<RCC_PlayerCarController> ().nLapTime;
+		int nBestLap = PlayerPrefs.GetInt ("Single Best Lap " + nRaceNumber , 0);
+		if(nBestLap == 0 || nPlayerLapTime < nBestLap)
+			PlayerPrefs.SetInt ("Single Best Lap " + nRaceNumber, nPlayerLapTime);
 
 		// When the player finishes outside the top three, RankTabs[3] shows their actual rank; at
 		// least four tabs are required.
