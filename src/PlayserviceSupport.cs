@@ -23,9 +23,9 @@ public class PlayserviceSupport : MonoBehaviour
 		Singleton<GooglePlayManager>.Instance.SubmitScoreById (strLeaderBoardID, nScore);
 	}
 
-	public void SubmitScore (string _strLeaderBoardIDint, int nScore)
+	public void SubmitScore (string _strLeaderBoardID, int nScore)
 	{
-		Singleton<GooglePlayManager>.Instance.SubmitScoreById (_strLeaderBoardIDint, nScore);
+		Singleton<GooglePlayManager>.Instance.SubmitScoreById (_strLeaderBoardID, nScore);
 	}
 
 
