@@ -13,7 +13,7 @@ public class ShopWindow : MonoBehaviour
 	public GameObject priceUI;
 	Text priceText;
 	GameObject goldPriceIcon;
-	GameObject diaPriceIon;
+	GameObject diaPriceIcon;
 
 	public Text topSpeedText;
 	public Slider topSpeedSlider;
@@ -72,7 +72,7 @@ public class ShopWindow : MonoBehaviour
 		// price UI expects child 0 text, child 1 gold icon, child 2 diamond icon.
 		Text priceText = priceUI.transform.GetChild(0).gameObject.GetComponent<Text>();
 		GameObject goldPriceIcon = priceUI.transform.GetChild(1).gameObject;
-		GameObject diaPriceIon = priceUI.transform.GetChild(2).gameObject;
+		GameObject diaPriceIcon = priceUI.transform.GetChild(2).gameObject;
 
         buyButton.SetActive (true);
 
@@ -85,9 +85,8 @@ public class ShopWindow : MonoBehaviour
 		{
 			priceText.text = price;
 			goldPriceIcon.SetActive (true);
-			diaPriceIon.SetActive (false);
+			diaPriceIcon.SetActive (false);
 
-			int childCount = buyButton.transform.childCount;
 			// Child 1 of the buy button is the "not enough" label; it is shown only when the
 			// balance is below the price.
 			Text dontHaveResource = buyButton.transform.GetChild (1).GetComponent<Text> ();
@@ -110,7 +109,7 @@ public class ShopWindow : MonoBehaviour
             {
                 priceText.text = string.Empty;
                 goldPriceIcon.SetActive(false);
-                diaPriceIon.SetActive(false);
+                diaPriceIcon.SetActive(false);
 
                 buyButton.SetActive(false);
             }
@@ -118,9 +117,8 @@ public class ShopWindow : MonoBehaviour
             {
                 priceText.text = price;
                 goldPriceIcon.SetActive(false);
-                diaPriceIon.SetActive(true);
+                diaPriceIcon.SetActive(true);
 
-                int childCount = buyButton.transform.childCount;
                 Text dontHaveResource = buyButton.transform.GetChild(1).GetComponent<Text>();
 
                 if (PlayerPrefs.GetInt("Dia") < int.Parse(price))
