@@ -54,9 +54,9 @@ public class MultiResultWindow : MonoBehaviour
 
 		for (int i = 0; i < carObjects.Length - 1; i++) {
 			for (int j = 1; j < carObjects.Length; j++) {
-				int iTime = carObjects [j].GetComponent<RCC_PlayerCarController> ().nLapTime;
-				int jTime = carObjects [i].GetComponent<RCC_PlayerCarController> ().nLapTime;
-				if (jTime > iTime) {
+				int jTime = carObjects [j].GetComponent<RCC_PlayerCarController> ().nLapTime;
+				int iTime = carObjects [i].GetComponent<RCC_PlayerCarController> ().nLapTime;
+				if (iTime > jTime) {
 					RCC_CarControllerV3 temp = carObjects [j];
 					carObjects [j] = carObjects [i];
 					carObjects [i] = temp;
