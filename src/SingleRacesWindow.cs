@@ -64,7 +64,7 @@ public class SingleRacesWindow : MonoBehaviour
 		if (nStageCount == -1)
 			nStageCount = AutoXmlParser.Instance.getSheetAttributeList ("campaign", "index").Count;
 
-		int anumStages = nStageCount;
+		int nPageStages = nStageCount;
 
 		// nPage holds the first race index of the page, not a page number. Next is hidden on the
 		// page that holds the last race: with 16 races on page 0, with 20 races on page 16.
@@ -92,17 +92,17 @@ public class SingleRacesWindow : MonoBehaviour
 		float raceIconPosY = 0;
 
 
-		anumStages -= nPage;
-		if (anumStages > 16)
-			anumStages = 16;
+		nPageStages -= nPage;
+		if (nPageStages > 16)
+			nPageStages = 16;
 
-		for (int i=0; i<anumStages; i++)
+		for (int i=0; i<nPageStages; i++)
 		{
-			int tmrStage = nPage + i;
-			if (tmrStage >= nStageCount)
+			int nStage = nPage + i;
+			if (nStage >= nStageCount)
 				break;
 			
-			string raceMapName = AutoXmlParser.Instance.getXmlAttributeIndexItem ("campaign", tmrStage, "trackmap");
+			string raceMapName = AutoXmlParser.Instance.getXmlAttributeIndexItem ("campaign", nStage, "trackmap");
 			string raceMapImageName = "S_" + AutoXmlParser.Instance.getAttributeFind ("track", "index", raceMapName, "trackname");
 			GameObject a_icon = null;
 			if (i == 0) 
@@ -114,16 +114,16 @@ public class SingleRacesWindow : MonoBehaviour
 
 			SingleRaceIcon a_raceIcon = a_icon.GetComponent<SingleRaceIcon> ();
 			a_raceIcon.raceIconImage.sprite = Resources.Load<Sprite> ("RaceIcon/" + raceMapImageName);
-			a_raceIcon.nIndex = tmrStage;
+			a_raceIcon.nIndex = nStage;
 			a_raceIcon.raceWindow = this;
 
 			// Race 0 is always open; the others open once the previous race is won, which sets
 			// IsUnLockRace on the results screen.
-			if (tmrStage == 0) 
+			if (nStage == 0) 
 				a_raceIcon.lockObj.SetActive (false);
 			else
 			{
-				if (PlayerPrefs.GetInt ("IsUnLockRace" + tmrStage) == 1)
+				if (PlayerPrefs.GetInt ("IsUnLockRace" + nStage) == 1)
 					a_raceIcon.lockObj.SetActive (false);
 				else
 					a_raceIcon.lockObj.SetActive (true);
