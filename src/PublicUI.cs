@@ -34,17 +34,17 @@ public class PublicUI : MonoBehaviour
 		//플레이어 prefs 의 데이터가 변경되었을 시, UI 상의 텍스트를 Prefs 와 동일하게 표시하기 위해서 숫자만을 추출하는 과정 입니다.
 		//ex) "1000" ==> "x1000" 의 포맷을 "x", "$", "☆" 등으로 특문이 들어 있는 텍스트에서 숫자만 추출해서 실제 ++ 하는 값으로 사용합니다.
 		//만일, Text Format 이 변경 될 시 amount 의 값만을 숫자로 표시해줘야 합니다
-		string goldTextOrg = goldText.text.Replace ("x", string.Empty);
+		string goldTextNumber = goldText.text.Replace ("x", string.Empty);
 		float goldTextOrgF = nOrgGold;
-		float goldTextF = float.Parse (goldTextOrg);
+		float goldTextF = float.Parse (goldTextNumber);
 
-		string diaTextOrg = diaText.text.Replace ("x", string.Empty);
+		string diaTextNumber = diaText.text.Replace ("x", string.Empty);
 		float diaTextOrgF = nOrgDia;
-		float diaTextF = float.Parse (diaTextOrg);
+		float diaTextF = float.Parse (diaTextNumber);
 
-		string boosterTextOrg = boosterText.text.Replace ("x", string.Empty);
+		string boosterTextNumber = boosterText.text.Replace ("x", string.Empty);
 		float boosterTextOrgF = nOrgBooster;
-		float boosterTextF = float.Parse (boosterTextOrg);
+		float boosterTextF = float.Parse (boosterTextNumber);
 
 		if (goldTextF != goldTextOrgF) {
 
