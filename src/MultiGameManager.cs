@@ -252,8 +252,7 @@ public class MultiGameManager : MonoBehaviour
 			}
 
 			if (carControllers [i].isActiveAndEnabled) {
-				int nCount = listCars.Count;
-				if (nCount == 0) {
+				if (listCars.Count == 0) {
 					listCars.Add (carControllers [i]);
 				} else {
 					for (int j = 0; j < listCars.Count; j++) {

@@ -124,11 +124,11 @@ public class SingleResultWindow : MonoBehaviour
 		}
 		else if (nRank == 2)
 		{
-			nReward = int.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("campaign", PlayerPrefs.GetInt("Race Number"), "2nd"));
+			nReward = int.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("campaign", nRaceNumber, "2nd"));
 		}
 		else if (nRank == 3)
 		{
-			nReward = int.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("campaign", PlayerPrefs.GetInt("Race Number"), "3rd"));
+			nReward = int.Parse(AutoXmlParser.Instance.getXmlAttributeIndexItem("campaign", nRaceNumber, "3rd"));
 		}
 
 		//핸들링 차등지급
